@@ -1,0 +1,79 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+
+
+namespace fenteLor
+{
+    public partial class ConnectOpenForm : Form
+    {
+        public ConnectOpenForm()
+        {
+            InitializeComponent();
+        }
+
+        // 窗体加载时，初始化YJK路径
+        private void ConnectOpenForm_Load(System.Object sender, System.EventArgs e)
+        {
+            // 设置连接的YJK路径
+            textBoxPathName.Text = IGlobalData.m_strNorratroProjectPathName;
+        }
+
+        /// <summary>
+        /// The directory comes from the text as typed, before the extension is added, and is
+        /// created if missing so the linked file can later be written there.
+        /// </summary>
+        private void ButtonOk_Click(System.Object sender, System.EventArgs e)
+        {
+            //设置文件扩展名
+            string strPath = System.IO.Path.GetDirectoryName(textBoxPathName.Text);
+            string strExt = System.IO.Path.GetExtension(textBoxPathName.Text);
+            // The comparison is exact, so any other extension stays and ".norratro" follows it,
+            // e.g. "a.txt" becomes "a.txt.norratro".
+            if (strExt != ".norratro")
+                textBoxPathName.Text += ".norratro";
+
+            //不存在的目录路径自动创建
+            if (!System.IO.Directory.Exists(strPath))
+            {
+                System.IO.Directory.CreateDirectory(strPath);
+            }
+
+            //保存YJK工程路径
+            IGlobalData.m_strNorratroProjectPathName = textBoxPathName.Text;
+            this.Close();
+            this.DialogResult = System.Windows.Forms.DialogResult.OK;
+
+            // This runs after the result is set and writes the chosen path into the settings file
+            // beside the model.
+            IGlobalData.SaveConfiguration();
+
+        }
+
+        private void ButtonBrowse_Click(System.Object sender, System.EventArgs e)
+        {
+            // 打开选择工程文件对话框
+            var OpenFileDialog1 = new OpenFileDialog();
+            OpenFileDialog1.InitialDirectory = System.IO.Path.GetDirectoryName(IGlobalData.m_strRevitProjectPathName);
+            OpenFileDialog1.Filter = "norratro files(*.norratro)|*.norratro";
+            OpenFileDialog1.RestoreDirectory = true;
+            OpenFileDialog1.FileName = System.IO.Path.GetFileNameWithoutExtension(IGlobalData.m_strRevitProjectPathName) + ".norratro";
+            OpenFileDialog1.Title = "确定YJK工程路径文件名";
+            OpenFileDialog1.AddExtension = true;
+            // A project file that does not exist yet may be chosen.
+            OpenFileDialog1.CheckFileExists = false;
+
+            if (OpenFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                textBoxPathName.Text = OpenFileDialog1.FileName;
+            }
+        }
+
+        private void ButtonCancel_Click(System.Object sender, System.EventArgs e)
+        {
+            this.Close();
+            this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            return;
+        }
+    }
+}
