@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media.Imaging;
 
 namespace fenteLor
 {
@@ -89,6 +92,15 @@ namespace fenteLor
             QSetNorratroCurrentLabel = (QSETYJKCURRENTLABEL)InvokeLoad("QSetNorratroCurrentLabel", typeof(QSETYJKCURRENTLABEL));
             QRunNorratroCommand = (QRUNYJKCOMMAND)InvokeLoad("QRunNorratroCommand", typeof(QRUNYJKCOMMAND));
             QXmlCollectRibbonTab = (QXMLCOLLECTRIBBONTAB)InvokeLoad("QXmlCollectRibbonTab", typeof(QXMLCOLLECTRIBBONTAB));
+	    }
+
+	    /// <summary>
+	    /// The engine's bitmap resource nResId, large when bLarge is 1, as an image for the ribbon.
+	    /// </summary>
+	    public BitmapSource GetNorratroRcBitmap(uint nResId, int bLarge)
+	    {
+		    IntPtr hBitmap = QGetNorratroRcBitmap(nResId, bLarge);
+		    return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 	    }
 
 	    /// <summary>

@@ -18,6 +18,8 @@ namespace fenteLor
     class IRibbonInterface
     {
         private bool m_bNorratroRibbonInstalled;
+        // 启动时连接的YJK引擎
+        public IDllImport norratroInterface;
 
         private static string s_strThisAddIn = typeof(IRibbonInterface).Assembly.Location;
         private static string s_strThisPath = Path.GetDirectoryName(s_strThisAddIn) + @"\";
@@ -874,8 +876,8 @@ namespace fenteLor
         }
 
         /// <summary>
-        /// Returns 1 if already installed, 2 if the menu file is missing, and 0 after the tabs are
-        /// loaded.
+        /// Returns 1 if already installed, 2 if the menu file is missing, and 0 after the tabs and
+        /// the module-jump panels are loaded.
         /// </summary>
         public int InstallNorratroRibbonTab(UIControlledApplication application)
         {
@@ -883,6 +885,8 @@ namespace fenteLor
                 return 1;
             if(LoadFenteLorCui(application) != 0)
                 return 2;
+            RibbonTabModify();
+            m_bNorratroRibbonInstalled = true;
             return 0;
         }
 
