@@ -4,7 +4,7 @@ using Autodesk.Windows;
 namespace fenteLor
 {
     /// <summary>
-    /// 插件入口：连接YJK引擎并加载菜单
+    /// 插件入口：连接引擎并加载菜单
     /// </summary>
     public class INorratroApplication : IExternalApplication
     {

@@ -30,7 +30,7 @@ namespace fenteLor.INorratroCommand
     }
 
     /// <summary>
-    /// 进入基础模块：切换到该模块的页签并进入YJK对应模块
+    /// 进入基础模块：切换到该模块的页签并在引擎中进入该模块
     /// </summary>
     public abstract class IEnterBasementModule : IExternalCommand
     {
@@ -76,7 +76,7 @@ namespace fenteLor.INorratroCommand
     }
 
     /// <summary>
-    /// 连接YJK工程：显示ConnectOpenForm
+    /// 连接引擎工程：显示ConnectOpenForm
     /// </summary>
     public class IConnectOpen : IExternalCommand
     {

@@ -18,7 +18,7 @@ namespace fenteLor
     class IRibbonInterface
     {
         private bool m_bNorratroRibbonInstalled;
-        // 启动时连接的YJK引擎
+        // 启动时连接的引擎
         public IDllImport norratroInterface;
 
         private static string s_strThisAddIn = typeof(IRibbonInterface).Assembly.Location;

@@ -37,8 +37,9 @@ namespace fenteLor.Tests
         [Fact]
         public void ModuleSwitchesOfRevitStartIniLeaveOutTheirTabs()
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/yjkSoft/YJKS1.9";
-            bool made = !Directory.Exists(folder);
+            string top = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/yjkSoft";
+            string folder = top + "/YJKS1.9";
+            bool made = !Directory.Exists(top);
             Directory.CreateDirectory(folder);
             // Spaces are dropped, section lines and lines with a second '=' are passed over, and
             // the value is read in any letter case.
@@ -52,7 +53,7 @@ namespace fenteLor.Tests
             {
                 File.Delete(folder + "/RevitStart.ini");
                 if (made)
-                    Directory.Delete(folder);
+                    Directory.Delete(top, true);
             }
         }
 
