@@ -104,7 +104,7 @@ namespace fenteLor.Tests
         {
             using (var copy = new AddInCopy(KindsMenu))
             {
-                string output = copy.Run("press K_PullRun\npress K_S2a\npress K_T3");
+                string output = copy.Run("press K_PullRun\npress K_S1");
                 const string dispatcher = " fenteLor.INorratroCommand.INorratroCommand";
                 Assert.Equal(new[] {
                     "  panel PK (CustomCtrl_%K%PK)",
@@ -125,8 +125,7 @@ namespace fenteLor.Tests
                     "    PushButton K_Lost \"失\"" + dispatcher,
                 }, HostSession.Block(output, "tab K "));
                 Assert.Contains("QRunNorratroCommand PullRun 0 0\nK_PullRun: Succeeded", output);
-                Assert.Contains("QRunNorratroCommand StackTwoA 0 0\nK_S2a: Succeeded", output);
-                Assert.Contains("QRunNorratroCommand  0 0\nK_T3: Succeeded", output);
+                Assert.Contains("QRunNorratroCommand StackOne 0 0\nK_S1: Succeeded", output);
             }
         }
     }

@@ -298,8 +298,7 @@ namespace System.Windows.Media.Imaging
 
     public class BitmapImage : BitmapSource
     {
-        public BitmapImage(Uri uriSource) { UriSource = uriSource; }
-        public Uri UriSource { get; private set; }
+        public BitmapImage(Uri uriSource) { }
     }
 
     public class BitmapSizeOptions
