@@ -219,8 +219,6 @@ namespace Autodesk.Windows
             {
                 if (value)
                     UIFramework.RevitRibbonControl.RibbonControl.ActiveTab = this;
-                else if (IsActive)
-                    UIFramework.RevitRibbonControl.RibbonControl.ActiveTab = null;
             }
         }
     }
