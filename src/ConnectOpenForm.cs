@@ -21,20 +21,21 @@ namespace fenteLor
 
         /// <summary>
         /// The directory comes from the text as typed, before the extension is added, and is
-        /// created if missing so the linked file can later be written there.
+        /// created if missing so the linked file can later be written there. An empty box leaves
+        /// the default link.
         /// </summary>
         private void ButtonOk_Click(System.Object sender, System.EventArgs e)
         {
             //设置文件扩展名
-            string strPath = System.IO.Path.GetDirectoryName(textBoxPathName.Text);
+            string strPath = textBoxPathName.Text.Length == 0 ? "" : System.IO.Path.GetDirectoryName(textBoxPathName.Text);
             string strExt = System.IO.Path.GetExtension(textBoxPathName.Text);
             // The comparison is exact, so any other extension stays and ".norratro" follows it,
             // e.g. "a.txt" becomes "a.txt.norratro".
-            if (strExt != ".norratro")
+            if (textBoxPathName.Text.Length > 0 && strExt != ".norratro")
                 textBoxPathName.Text += ".norratro";
 
             //不存在的目录路径自动创建
-            if (!System.IO.Directory.Exists(strPath))
+            if (!string.IsNullOrEmpty(strPath) && !System.IO.Directory.Exists(strPath))
             {
                 System.IO.Directory.CreateDirectory(strPath);
             }

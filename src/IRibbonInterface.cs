@@ -214,8 +214,8 @@ namespace fenteLor
             ConstructorInfo nc = ribPanelType.GetConstructor(BindingFlags.Public
                                                 | BindingFlags.Instance | BindingFlags.NonPublic,
                     null, new Type[] { typeof(Autodesk.Windows.RibbonPanel), typeof(string) }, null);
-            RibbonPanel adRibPanel = nc.Invoke(new object[] { ribPanel, ribbonTab.Id }) as RibbonPanel;
-            if (adRibPanel != null)
+            RibbonPanel adRibPanel = nc.Invoke(new object[] { ribPanel, ribbonTab?.Id }) as RibbonPanel;
+            if (ribbonTab != null && adRibPanel != null)
             {
                 ribPanel.Source.Name = strPanelName;
                 ribPanel.Source.Title = strPanelName;
@@ -238,8 +238,8 @@ namespace fenteLor
             nc = ribPanelType.GetConstructor(BindingFlags.Public
                                                 | BindingFlags.Instance | BindingFlags.NonPublic,
                                                  null, new Type[] { typeof(Autodesk.Windows.RibbonPanel), typeof(string) }, null);
-            adRibPanel = nc.Invoke(new object[] { ribPanel, ribbonTab.Id }) as RibbonPanel;
-            if (ribbonTab != null)
+            adRibPanel = nc.Invoke(new object[] { ribPanel, ribbonTab?.Id }) as RibbonPanel;
+            if (ribbonTab != null && adRibPanel != null)
             {
                 ribPanel.Source.Name = strPanelName;
                 ribPanel.Source.Title = strPanelName;
@@ -257,8 +257,8 @@ namespace fenteLor
             nc = ribPanelType.GetConstructor(BindingFlags.Public
                                                 | BindingFlags.Instance | BindingFlags.NonPublic,
                                                  null, new Type[] { typeof(Autodesk.Windows.RibbonPanel), typeof(string) }, null);
-            adRibPanel = nc.Invoke(new object[] { ribPanel, ribbonTab.Id }) as RibbonPanel;
-            if (adRibPanel != null)
+            adRibPanel = nc.Invoke(new object[] { ribPanel, ribbonTab?.Id }) as RibbonPanel;
+            if (ribbonTab != null && adRibPanel != null)
             {
                 ribPanel.Source.Name = strPanelName;
                 ribPanel.Source.Title = strPanelName;
@@ -764,7 +764,10 @@ namespace fenteLor
             else
                 itemData1 = LoadRibbonItemData(nChild.Item(1), 0);
             if (itemData0 == null || itemData1 == null)
+            {
                 TaskDialog.Show("RibbonRowPanel", "StackedElement Load Error!");
+                return 1;
+            }
             if (iCount > 2)
             {
                 if (nChild.Item(2).ChildNodes.Count != 0)
@@ -782,7 +785,7 @@ namespace fenteLor
                 ribItems = ribPanel.AddStackedItems(itemData0, itemData1, itemData2);
             // ribItems comes back in the same order as the data passed in. This lets child i be
             // matched with item i. For example, ribItems[1] is the item built from nChild.Item(1).
-            for (int i = 0; i < iCount; i++)
+            for (int i = 0; i < ribItems.Count; i++)
             {
                 XmlNode node = nChild.Item(i);
                 if (node.ChildNodes.Count != 0)

@@ -97,6 +97,8 @@ namespace fenteLor.Tests
             + "<UIElement Id=\"K_T1\" Label=\"甲\" LargeImage=\"RCDATA_5\" /><UIElement Id=\"K_T2\" Label=\"乙\" LargeImage=\"RCDATA_5\" /><UIElement Id=\"K_T3\" Label=\"丙\" LargeImage=\"RCDATA_5\" /></UIElement>"
             + "<UIElement ElementType=\"RibbonRowPanel\" Id=\"K_Single\"><UIElement Id=\"K_One\" Label=\"单\" LargeImage=\"RCDATA_6\" /></UIElement>"
             + "<UIElement ElementType=\"CommandButton\" Id=\"K_Lost\" Label=\"失\" ClassName=\"fenteLor.INorratroCommand.INorratroCommand\" LargeImage=\"RCDATA_7\" />"
+            + "<UIElement ElementType=\"RibbonRowPanel\"><UIElement Id=\"K_M\" Module=\"No.dll\" ClassName=\"X\" /><UIElement Id=\"K_N\" /></UIElement>"
+            + "<UIElement ElementType=\"RibbonRowPanel\"><UIElement Id=\"K_U1\" /><UIElement Id=\"K_U2\" /><UIElement Id=\"K_U3\" Module=\"No.dll\" ClassName=\"X\"><UIElement /></UIElement></UIElement>"
             + "</RibbonRow></SubPanel></RibbonTab>");
 
         [Fact]
@@ -123,6 +125,9 @@ namespace fenteLor.Tests
                     "      PushButton K_T3 \"丙\"" + dispatcher,
                     "    PushButton K_One \"单\"" + dispatcher,
                     "    PushButton K_Lost \"失\"" + dispatcher,
+                    "    Stack  \"\"",
+                    "      PushButton K_U1 \"\"" + dispatcher,
+                    "      PushButton K_U2 \"\"" + dispatcher,
                 }, HostSession.Block(output, "tab K "));
                 Assert.Contains("QRunNorratroCommand PullRun 0 0\nK_PullRun: Succeeded", output);
                 Assert.Contains("QRunNorratroCommand StackOne 0 0\nK_S1: Succeeded", output);
