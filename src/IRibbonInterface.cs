@@ -42,7 +42,7 @@ namespace fenteLor
 
         private string GetParaFilePath()
         {
-            string s = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string s = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             s += @"\yjkSoft\YJKS1.9\";
             return s;
         }
@@ -52,13 +52,13 @@ namespace fenteLor
             // that module's tab loaded. Only indexes 0 to 4 can be set from the file; the rest
             // always stay true.
             bool[] checkResult = new bool[15];
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < checkResult.Length; i++)
                 checkResult[i] = true;
 
             string paraPath = GetParaFilePath() + @"RevitStart.ini";
             if (File.Exists(paraPath))
             {
-                System.IO.StreamReader sr = new System.IO.StreamReader(paraPath);
+                StreamReader sr = new StreamReader(paraPath);
                 string strLine = "";
                 while (!sr.EndOfStream)
                 {
@@ -69,7 +69,7 @@ namespace fenteLor
                     string[] strPara = strLine.Split(new char[] { '=' });
                     // Only lines with exactly one '=' are used. Blank lines, section headers and
                     // lines with extra '=' are ignored.
-                    if (strPara.Count() == 2)
+                    if (strPara.Length == 2)
                     {
                         switch (strPara[0])
                         {
@@ -124,7 +124,6 @@ namespace fenteLor
                     continue;
 
                 XmlNode node = nList.Item(i);
-                XmlNodeType type = node.NodeType;
                 if(node.Name.CompareTo(@"RibbonTab") == 0)      //Ribbon Tab Related
                     LoadRibbonTab(application, node);
             }
@@ -204,8 +203,7 @@ namespace fenteLor
             RibbonTab ribbonTab = INorratroRibbonInterface.GetRibbonTabByName("基础建模");
             string strPanelName = "模块跳转";
             RibbonPanelSource ribPanelSource = new RibbonPanelSource();
-            Autodesk.Windows.RibbonPanel ribPanelObj = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
-            Autodesk.Windows.RibbonPanel ribPanel = ribPanelObj;
+            Autodesk.Windows.RibbonPanel ribPanel = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
             Type ribPanelType = typeof(Autodesk.Revit.UI.RibbonPanel);
             // The Revit RibbonPanel wrapper has no public way to wrap an AdWindows panel, so its
             // two-argument constructor (AdWindows panel, tab id) is found by reflection, including
@@ -225,7 +223,7 @@ namespace fenteLor
                 ribPanel.Source.Id = string.Format("{0}%{1}%{2}", "norratro", ribbonTab.Id, strPanelName);
                 // The AdWindows panel is attached to the tab before any buttons are added through
                 // the wrapper.
-                ribbonTab.Panels.Add(ribPanelObj);
+                ribbonTab.Panels.Add(ribPanel);
                 adRibPanel.AddItem(buttonData2);
                 adRibPanel.AddItem(buttonData3);
             }
@@ -233,8 +231,7 @@ namespace fenteLor
             //基础计算及结果输出页跳转
             ribbonTab = INorratroRibbonInterface.GetRibbonTabByName("基础计算及结果输出");
             ribPanelSource = new RibbonPanelSource();
-            Autodesk.Windows.RibbonPanel ribPanelObj2 = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
-            ribPanel = ribPanelObj2;
+            ribPanel = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
             nc = ribPanelType.GetConstructor(BindingFlags.Public
                                                 | BindingFlags.Instance | BindingFlags.NonPublic,
                                                  null, new Type[] { typeof(Autodesk.Windows.RibbonPanel), typeof(string) }, null);
@@ -244,7 +241,7 @@ namespace fenteLor
                 ribPanel.Source.Name = strPanelName;
                 ribPanel.Source.Title = strPanelName;
                 ribPanel.Source.Id = string.Format("{0}%{1}%{2}", "norratro", ribbonTab.Id, strPanelName);
-                ribbonTab.Panels.Add(ribPanelObj2);
+                ribbonTab.Panels.Add(ribPanel);
                 adRibPanel.AddItem(buttonData);
                 adRibPanel.AddItem(buttonData3);
             }
@@ -252,8 +249,7 @@ namespace fenteLor
             //基础施工图页面跳转
             ribbonTab = INorratroRibbonInterface.GetRibbonTabByName("基础施工图");
             ribPanelSource = new RibbonPanelSource();
-            Autodesk.Windows.RibbonPanel ribPanelObj3 = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
-            ribPanel = ribPanelObj3;
+            ribPanel = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
             nc = ribPanelType.GetConstructor(BindingFlags.Public
                                                 | BindingFlags.Instance | BindingFlags.NonPublic,
                                                  null, new Type[] { typeof(Autodesk.Windows.RibbonPanel), typeof(string) }, null);
@@ -263,7 +259,7 @@ namespace fenteLor
                 ribPanel.Source.Name = strPanelName;
                 ribPanel.Source.Title = strPanelName;
                 ribPanel.Source.Id = string.Format("{0}%{1}%{2}", "norratro", ribbonTab.Id, strPanelName);
-                ribbonTab.Panels.Add(ribPanelObj3);
+                ribbonTab.Panels.Add(ribPanel);
                 adRibPanel.AddItem(buttonData);
                 adRibPanel.AddItem(buttonData2);
             }
@@ -292,7 +288,7 @@ namespace fenteLor
             // CreateRibbonTab appends the new tab at the end. It is then moved back into the slot
             // the old tab held, so the replacement keeps the old tab's position.
             application.CreateRibbonTab(strTabName);
-            if (iPosMatched != (-1))
+            if (iPosMatched != -1)
             {
                 RibbonTab tab = rbc.FindTab(strTabName);
                 tabs.Remove(tab);
@@ -427,12 +423,10 @@ namespace fenteLor
             // within a tab.
             if (strTitle.Length == 0)
             {
-                Guid g = Guid.NewGuid();
-                strTitle = g.ToString();
+                strTitle = Guid.NewGuid().ToString();
             }
 
-            Autodesk.Windows.RibbonPanel ribPanelObj = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
-            Autodesk.Windows.RibbonPanel ribPanel = ribPanelObj;
+            Autodesk.Windows.RibbonPanel ribPanel = new Autodesk.Windows.RibbonPanel() { Source = ribPanelSource };
 
             Type ribPanelType = typeof(Autodesk.Revit.UI.RibbonPanel);
             ConstructorInfo nc = ribPanelType.GetConstructor(BindingFlags.Public
@@ -449,7 +443,7 @@ namespace fenteLor
             ribPanel.Source.Name = strTitle;
             ribPanel.Source.Title = strTitle;
             ribPanel.Source.Id = string.Format("{0}%{1}%{2}", "norratro", ribTab.Id, strTitle);
-            ribTab.Panels.Add(ribPanelObj);
+            ribTab.Panels.Add(ribPanel);
 
             for (int i = 0, iMax = nChild.Count; i < iMax; i++)
             {
@@ -778,7 +772,7 @@ namespace fenteLor
 
             // Revit stacks hold two or three items. A third item is used only when a third child
             // exists and it loaded.
-            IList<RibbonItem> ribItems = new List<RibbonItem>();
+            IList<RibbonItem> ribItems;
             if (itemData2 == null)
                 ribItems = ribPanel.AddStackedItems(itemData0, itemData1);
             else
