@@ -54,19 +54,19 @@ namespace fenteLor
         private void ButtonBrowse_Click(System.Object sender, System.EventArgs e)
         {
             // 打开选择工程文件对话框
-            var OpenFileDialog1 = new OpenFileDialog();
-            OpenFileDialog1.InitialDirectory = System.IO.Path.GetDirectoryName(IGlobalData.m_strRevitProjectPathName);
-            OpenFileDialog1.Filter = "norratro files(*.norratro)|*.norratro";
-            OpenFileDialog1.RestoreDirectory = true;
-            OpenFileDialog1.FileName = System.IO.Path.GetFileNameWithoutExtension(IGlobalData.m_strRevitProjectPathName) + ".norratro";
-            OpenFileDialog1.Title = "确定YJK工程路径文件名";
-            OpenFileDialog1.AddExtension = true;
+            var openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(IGlobalData.m_strRevitProjectPathName);
+            openFileDialog.Filter = "norratro files(*.norratro)|*.norratro";
+            openFileDialog.RestoreDirectory = true;
+            openFileDialog.FileName = System.IO.Path.GetFileNameWithoutExtension(IGlobalData.m_strRevitProjectPathName) + ".norratro";
+            openFileDialog.Title = "确定YJK工程路径文件名";
+            openFileDialog.AddExtension = true;
             // A project file that does not exist yet may be chosen.
-            OpenFileDialog1.CheckFileExists = false;
+            openFileDialog.CheckFileExists = false;
 
-            if (OpenFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                textBoxPathName.Text = OpenFileDialog1.FileName;
+                textBoxPathName.Text = openFileDialog.FileName;
             }
         }
 

@@ -365,14 +365,14 @@ namespace fenteLor
                 strType = attrib.InnerText;
 
             bool bTabExisted = false;
-            RibbonTab ribTabExited = null;
+            RibbonTab ribTabExisted = null;
             // "Replace" rebuilds the named tab in place, and "Add" reuses an existing tab when
             // there is one. Any other Type creates a new tab, placed at TabPos when that attribute
             // is given, or at the end otherwise.
             if (strType == "Replace")
                 ReplaceTabByName(application, strTitle);
             else if (strType == "Add")
-                bTabExisted = AddTabByName(application, strTitle, ref ribTabExited);
+                bTabExisted = AddTabByName(application, strTitle, ref ribTabExisted);
             else
             {
                 attrib = attribs.GetNamedItem("TabPos");
@@ -394,7 +394,7 @@ namespace fenteLor
                     // CreateRibbonPanel cannot target it by name. Its panels have to be built
                     // through the AdWindows route in LoadSubPanelEx.
                     if (bTabExisted)
-                        LoadSubPanelEx(application, ribTabExited, node);
+                        LoadSubPanelEx(application, ribTabExisted, node);
                     else
                         LoadSubPanel(application, strTitle, node);
                 }
